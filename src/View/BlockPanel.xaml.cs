@@ -1,0 +1,118 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Windows;
+using System.Windows.Controls;
+
+using ZALRIREN.Plugins.PortfolioPanorama.Model;
+
+namespace ZALRIREN.Plugins.PortfolioPanorama.View
+{
+    /// <summary>
+    /// BlockPanel.xaml 的交互逻辑
+    /// </summary>
+    public partial class BlockPanel : UserControl
+    {
+        public static readonly DependencyProperty ItemsSourceProperty =
+            DependencyProperty.Register("ItemsSource", typeof(ObservableCollection<IDisplayBlock>),
+                typeof(BlockPanel), new PropertyMetadata(null, (d, e) => ((BlockPanel)d).HandleItemsSource(e.OldValue, e.NewValue)));
+
+        public ObservableCollection<IDisplayBlock> ItemsSource
+        {
+            get => (ObservableCollection<IDisplayBlock>)GetValue(ItemsSourceProperty);
+            set => SetValue(ItemsSourceProperty, value);
+        }
+
+        /// <summary>
+        /// Clears the rendered blocks and moves the change subscription from the old collection to
+        /// the new one; items already in the new collection are not drawn here.
+        /// </summary>
+        private void HandleItemsSource(object old, object value)
+        {
+            blockPanel.Children.Clear();
+            if (old is ObservableCollection<IDisplayBlock> heritage)
+            {
+                heritage.CollectionChanged -= ItemsSource_CollectionChanged;
+            }
+            if (value is ObservableCollection<IDisplayBlock> heritage1)
+            {
+                // Removing before adding keeps a single subscription if the same collection is
+                // attached twice.
+                heritage1.CollectionChanged -= ItemsSource_CollectionChanged;
+                heritage1.CollectionChanged += ItemsSource_CollectionChanged;
+            }
+        }
+
+        public BlockPanel()
+        {
+            InitializeComponent();
+            Loaded += BlockPanel_Loaded;
+            Unloaded += BlockPanel_Unloaded;
+        }
+
+        /// <summary>
+        /// Unsubscribes while unloaded so the collection does not keep raising events into this
+        /// panel.
+        /// </summary>
+        private void BlockPanel_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (ItemsSource != null)
+            {
+                ItemsSource.CollectionChanged -= ItemsSource_CollectionChanged;
+            }
+        }
+
+        private void BlockPanel_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (ItemsSource != null)
+            {
+                // Re-subscribes on load; the prior removal prevents a double handler when the
+                // setter already subscribed.
+                ItemsSource.CollectionChanged -= ItemsSource_CollectionChanged;
+                ItemsSource.CollectionChanged += ItemsSource_CollectionChanged;
+            }
+        }
+
+        /// <summary>
+        /// Children are kept in the same order as the collection, so collection indexes address
+        /// panel children directly.
+        /// </summary>
+        private void ItemsSource_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            switch (e.Action)
+            {
+                case NotifyCollectionChangedAction.Add:
+                    if (e.NewItems != null)
+                    {
+                        foreach (var item in e.NewItems)
+                        {
+                            blockPanel.Children.Add(CreateBlock((IDisplayBlock)item));
+                        }
+                    }
+                    break;
+                // Only the first replaced item is applied, and the existing TextPair at that index
+                // is updated in place.
+                case NotifyCollectionChangedAction.Replace:
+                    {
+                        var block = e.NewItems[0] as IDisplayBlock;
+                        var blockPair = (TextPair)blockPanel.Children[e.NewStartingIndex];
+                        blockPair.SetBlockName(block.BlockName + " :").SetBlockValue(block.BlockValue);
+                    }
+                    break;
+                // Removes one child at the old index; multi-item removals and Reset are not
+                // mirrored.
+                case NotifyCollectionChangedAction.Remove:
+                    blockPanel.Children.RemoveAt(e.OldStartingIndex);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The name gets a " :" suffix, so a block named "Cost" shows as "Cost :".
+        /// </summary>
+        private TextPair CreateBlock(IDisplayBlock block)
+        {
+            return new TextPair { Margin = new Thickness(0, 10, 0, 0) }.SetBlockName(block.BlockName + " :").SetBlockValue(block.BlockValue);
+        }
+    }
+}
