@@ -1,6 +1,5 @@
 using Alnonex.Framework.Api;
 using ZALRIREN.Framework.Components;
-using ZALRIREN.Framework.Models.UI;
 using ZALRIREN.Plugins.PortfolioPanorama.Model;
 using Alnonex.Framework.Utility;
 using System;

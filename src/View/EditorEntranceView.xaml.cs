@@ -13,7 +13,6 @@ using DevExpress.Data;
 using DevExpress.Xpf.Grid;
 
 using ZALRIREN.Framework.BaseControls;
-using ZALRIREN.Framework.BaseControls.Windows;
 using ZALRIREN.Framework.Components;
 using Alnonex.Framework.Api;
 using Alnonex.Framework.Utility;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using DevExpress.Xpf.Charts;
 using LiveCharts.Wpf;
 
 

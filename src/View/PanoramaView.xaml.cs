@@ -1,10 +1,12 @@
-using Hundsun.Framework.Api;
-using Hundsun.Framework.PluginBase;
+using Alnonex.Framework.Api;
+using Alnonex.Framework.PluginBase;
 using ZALRIREN.Framework.BaseControls;
 using ZALRIREN.Framework.Configuration.Management;
 using ZALRIREN.Framework.DataCenter;
 using ZALRIREN.Plugins.PortfolioPanorama.ViewModel;
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace ZALRIREN.Plugins.PortfolioPanorama.View
 {
@@ -27,6 +29,27 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
             // on RightPanel's row definitions.
             view.SetValue(Grid.RowProperty, 5);
             RightPanel.Children.Add(view);
+
+            var structuralView = new StructuralView(loggerContext);
+            structuralView.SetValue(Grid.RowProperty, 4);
+            RightPanel.Children.Add(structuralView);
+
+            // Titles is one list announced again on each change, so the shown list is redrawn.
+            vm.PropertyChanged += (sender, args) =>
+            {
+                if (args.PropertyName == nameof(vm.Titles))
+                {
+                    titleList.Items.Refresh();
+                }
+            };
+        }
+
+        /// <summary>
+        /// Runs the command held in the sender's Tag.
+        /// </summary>
+        private void RunCommand(object sender, RoutedEventArgs e)
+        {
+            ((sender as FrameworkElement)?.Tag as ICommand)?.Execute(null);
         }
     }
 }

@@ -1,4 +1,4 @@
-using Hundsun.Framework.Api;
+using Alnonex.Framework.Api;
 using ZALRIREN.Plugins.PortfolioPanorama.ViewModel;
 using System.Windows.Controls;
 

@@ -1,5 +1,5 @@
-using Hundsun.Framework.Api;
-using Hundsun.Framework.Utility;
+using Alnonex.Framework.Api;
+using Alnonex.Framework.Utility;
 using ZALRIREN.Framework.BaseControls;
 using ZALRIREN.Framework.FCClientInfrastructure.Wpf;
 using ZALRIREN.Plugins.PortfolioPanorama.Model;

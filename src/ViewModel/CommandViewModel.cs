@@ -1,4 +1,4 @@
-using Hundsun.Framework.Api;
+using Alnonex.Framework.Api;
 using ZALRIREN.Framework.FCClientInfrastructure.Wpf;
 using System.Windows;
 

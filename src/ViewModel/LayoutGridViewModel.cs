@@ -1,6 +1,6 @@
 using DevExpress.Xpf.Grid;
-using Hundsun.Framework.Api;
-using Hundsun.Framework.Utility;
+using Alnonex.Framework.Api;
+using Alnonex.Framework.Utility;
 using ZALRIREN.Framework.BaseControls;
 using ZALRIREN.Framework.Components;
 using ZALRIREN.Plugins.PortfolioPanorama.Model;

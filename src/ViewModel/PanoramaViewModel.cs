@@ -1,14 +1,13 @@
 using DevExpress.Xpf.Grid;
-using Hundsun.Framework.Api;
-using Hundsun.Framework.PluginBase;
-using Hundsun.Framework.Utility;
+using Alnonex.Framework.Api;
+using Alnonex.Framework.PluginBase;
+using Alnonex.Framework.Utility;
 using ZALRIREN.Framework.BaseControls;
 using ZALRIREN.Framework.Components;
 using ZALRIREN.Framework.Configuration;
 using ZALRIREN.Framework.Configuration.Management;
 using ZALRIREN.Framework.DataCenter;
 using ZALRIREN.Framework.FCClientInfrastructure.Wpf;
-using ZALRIREN.Framework.Models;
 using ZALRIREN.Plugins.PortfolioPanorama.Extensions;
 using ZALRIREN.Plugins.PortfolioPanorama.Model;
 using ZALRIREN.Plugins.PortfolioPanorama.Rule;
@@ -498,10 +497,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
                 dialog.MaxHeight = 540;
                 if (dialog.Exce())
                 {
-                    // After the catalogue dialog closes, the name is read from LayoutData, which
-                    // is the detail layout object, not from CatalogueLayoutData, which was written
-                    // above.
-                    var templateName = _service.LayoutData.TemplateName;
+                    var templateName = _service.CatalogueLayoutData.TemplateName;
                     if (templateName == null)
                     {
                         return;

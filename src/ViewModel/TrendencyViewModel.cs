@@ -6,7 +6,6 @@ using ZALRIREN.Framework.Utility;
 using ZALRIREN.Plugins.PortfolioPanorama.Model;
 using LiveCharts;
 using LiveCharts.Configurations;
-using LiveCharts.Helpers;
 using LiveCharts.Wpf;
 using System;
 using System.Collections.Generic;
@@ -20,7 +19,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using ZALRIREN.Plugins.PortfolioPanorama.Resources.Strings;
-using Alnonex.Framework.Context;
 using ZALRIREN.Plugins.PortfolioPanorama.ViewModel;
 using ZALRIREN.Framework.Configuration;
 
