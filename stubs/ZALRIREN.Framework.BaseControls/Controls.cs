@@ -1,10 +1,12 @@
 // Stand-in for the host framework's base controls: thin subclasses of the WPF controls, a
 // message box over the WPF MessageBox and a search box fed by a source provider.
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using Alnonex.Framework.Utility;
 
 namespace ZALRIREN.Framework.BaseControls
 {
@@ -59,6 +61,8 @@ namespace ZALRIREN.Framework.BaseControls
         public static readonly DependencyProperty SearchProviderProperty =
             DependencyProperty.Register(nameof(SearchProvider), typeof(ISourceProvider), typeof(ZalrirenSearchBox));
 
+        private readonly ObservableCollection<KeyValuePair<string, string>> _suggestions = new ObservableCollection<KeyValuePair<string, string>>();
+
         public ISourceProvider SearchProvider
         {
             get => (ISourceProvider)GetValue(SearchProviderProperty);
@@ -72,6 +76,7 @@ namespace ZALRIREN.Framework.BaseControls
             StaysOpenOnEdit = true;
             DisplayMemberPath = "Key";
             TextSearch.SetTextPath(this, "Value");
+            ItemsSource = _suggestions;
             AddHandler(TextBoxBase.TextChangedEvent, new TextChangedEventHandler((sender, args) => Suggest()));
         }
 
@@ -83,10 +88,9 @@ namespace ZALRIREN.Framework.BaseControls
                 return;
             }
             var formatter = provider.Formatter;
-            var items = provider.Search(Text ?? string.Empty)
-                .Select(x => new KeyValuePair<string, string>(formatter.GetDisplayText(x), formatter.GetItemText(x))).ToList();
-            ItemsSource = items;
-            IsDropDownOpen = IsKeyboardFocusWithin && items.Count > 0 && !string.IsNullOrEmpty(Text);
+            _suggestions.UpdateEx(provider.Search(Text ?? string.Empty)
+                .Select(x => new KeyValuePair<string, string>(formatter.GetDisplayText(x), formatter.GetItemText(x))));
+            IsDropDownOpen = IsKeyboardFocusWithin && _suggestions.Count > 0 && !string.IsNullOrEmpty(Text);
         }
     }
 }
