@@ -1,5 +1,7 @@
 // Stand-in for the DevExpress WPF grid (not served here): the members this project calls, keeping
-// columns, summaries, selection and rows as data. It renders nothing of its own.
+// columns, summaries, selection and rows as data. Rows are shown by a WPF DataGrid that the grid holds;
+// summaries are kept but not shown, and unbound columns show their header only: DevExpress unbound
+// expressions are not evaluated.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,6 +10,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Markup;
 using DevExpress.Data;
@@ -89,10 +93,11 @@ namespace DevExpress.Xpf.Grid
 
     public class GridSummaryItemCollection : ObservableCollection<GridSummaryItem> { }
 
-    public class GridControl : Control
+    public class GridControl : ContentControl
     {
         public static readonly DependencyProperty ItemsSourceProperty =
-            DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(GridControl));
+            DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(GridControl),
+                new PropertyMetadata((d, e) => ((GridControl)d).ShowItems()));
 
         public static readonly DependencyProperty SelectedItemProperty =
             DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(GridControl),
@@ -101,7 +106,22 @@ namespace DevExpress.Xpf.Grid
         public static readonly DependencyProperty SelectedItemsProperty =
             DependencyProperty.Register(nameof(SelectedItems), typeof(IList), typeof(GridControl));
 
+        private readonly DataGrid _table = new DataGrid { CanUserAddRows = false, CanUserDeleteRows = false };
+
         private TableView _view;
+
+        public GridControl()
+        {
+            Content = _table;
+            _table.SetBinding(Selector.SelectedItemProperty, new Binding(nameof(SelectedItem)) { Source = this, Mode = BindingMode.TwoWay });
+            _table.SelectionChanged += (sender, args) =>
+            {
+                if (SelectedItems == null) { return; }
+                SelectedItems.Clear();
+                foreach (var item in _table.SelectedItems) { SelectedItems.Add(item); }
+            };
+            Columns.CollectionChanged += (sender, args) => ShowColumns();
+        }
 
         public object ItemsSource { get => GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
 
@@ -146,6 +166,41 @@ namespace DevExpress.Xpf.Grid
                     Columns.Add(new GridColumn { FieldName = field.Name, Header = field.DisplayName });
                 }
             }
+        }
+
+        private void ShowItems()
+        {
+            _table.ItemsSource = ItemsSource as IEnumerable;
+            ShowColumns();
+        }
+
+        /// <summary>One table column per visible grid column; with none, the table makes them from the rows.</summary>
+        private void ShowColumns()
+        {
+            _table.AutoGenerateColumns = false;
+            _table.Columns.Clear();
+            var fields = ((IItemProperties)_table.Items).ItemProperties;
+            foreach (var column in Columns.Where(x => x.Visible))
+            {
+                var header = column.Header ?? column.FieldName;
+                var type = fields?.FirstOrDefault(x => x.Name == column.FieldName)?.PropertyType;
+                if (!string.IsNullOrEmpty(column.UnboundExpression))
+                {
+                    _table.Columns.Add(new DataGridTextColumn { Header = header, IsReadOnly = true });
+                }
+                else if (type == typeof(bool) || type == typeof(bool?))
+                {
+                    var box = new FrameworkElementFactory(typeof(CheckBox));
+                    box.SetBinding(ToggleButton.IsCheckedProperty, new Binding(column.FieldName) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+                    _table.Columns.Add(new DataGridTemplateColumn { Header = header, CellTemplate = new DataTemplate { VisualTree = box } });
+                }
+                else
+                {
+                    var binding = new Binding(column.FieldName) { Mode = BindingMode.OneWay, StringFormat = column.EditSettings?.DisplayFormat };
+                    _table.Columns.Add(new DataGridTextColumn { Header = header, Binding = binding, IsReadOnly = true });
+                }
+            }
+            _table.AutoGenerateColumns = Columns.Count == 0;
         }
 
         /// <summary>This stand-in keeps no grouping, so there is none to clear.</summary>
