@@ -24,8 +24,8 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
         }
 
         /// <summary>
-        /// Clears the rendered blocks and moves the change subscription from the old collection to
-        /// the new one; items already in the new collection are not drawn here.
+        /// Clears the rendered blocks, moves the change subscription from the old collection to
+        /// the new one and draws the items the new collection already holds.
         /// </summary>
         private void HandleItemsSource(object old, object value)
         {
@@ -40,6 +40,10 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
                 // attached twice.
                 heritage1.CollectionChanged -= ItemsSource_CollectionChanged;
                 heritage1.CollectionChanged += ItemsSource_CollectionChanged;
+                foreach (var item in heritage1)
+                {
+                    blockPanel.Children.Add(CreateBlock(item));
+                }
             }
         }
 
@@ -70,6 +74,12 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
                 // setter already subscribed.
                 ItemsSource.CollectionChanged -= ItemsSource_CollectionChanged;
                 ItemsSource.CollectionChanged += ItemsSource_CollectionChanged;
+                // Redraws, so changes made while unloaded are shown.
+                blockPanel.Children.Clear();
+                foreach (var item in ItemsSource)
+                {
+                    blockPanel.Children.Add(CreateBlock(item));
+                }
             }
         }
 

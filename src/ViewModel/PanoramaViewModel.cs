@@ -402,9 +402,8 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
         protected async override void OnLoaded()
         {
             // Loading runs only once per view model. A failed load leaves _contentLoaded false, so
-            // the next OnLoaded retries everything, including FillTreeSource and CreateBoxInfo.
-            // Both of these append and do not clear, so a retry after a partial load can leave
-            // duplicate tree roots or layout entries.
+            // the next OnLoaded retries it. FillTreeSource and CreateBoxInfo append and do not
+            // clear, so a retry runs them only while the tree is still empty.
             if (_contentLoaded)
             {
                 return;
@@ -425,8 +424,11 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
                     ViewEndDate = endDate.Key;
                     ViewDate = ViewEndDate;
                 }
-                FillTreeSource();
-                CreateBoxInfo();
+                if (TreeSource.Count == 0)
+                {
+                    FillTreeSource();
+                    CreateBoxInfo();
+                }
                 HandleTemplateChanged();
                 _datePicker.BlackoutDates.UpdateEx<CalendarDateRange>(_service.GetBlackoutDates());
             }
@@ -646,9 +648,9 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
                 if (!pDef.IsUnbound())
                 {
                     // Unbound columns are computed by the grid from an expression, so they get a
-                    // grid column but no backing table column. Decimal fields are stored as float,
+                    // grid column but no backing table column. Decimal fields are stored as double,
                     // everything else as string.
-                    detailTable.Columns.Add(new DataColumn(pDef.FieldName, pDef.IsDecimal() ? typeof(float) : typeof(string)));
+                    detailTable.Columns.Add(new DataColumn(pDef.FieldName, pDef.IsDecimal() ? typeof(double) : typeof(string)));
                 }
             }
             _gridControl.EndInit();
