@@ -68,19 +68,9 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
 
         private void BlockPanel_Loaded(object sender, RoutedEventArgs e)
         {
-            if (ItemsSource != null)
-            {
-                // Re-subscribes on load; the prior removal prevents a double handler when the
-                // setter already subscribed.
-                ItemsSource.CollectionChanged -= ItemsSource_CollectionChanged;
-                ItemsSource.CollectionChanged += ItemsSource_CollectionChanged;
-                // Redraws, so changes made while unloaded are shown.
-                blockPanel.Children.Clear();
-                foreach (var item in ItemsSource)
-                {
-                    blockPanel.Children.Add(CreateBlock(item));
-                }
-            }
+            // Re-subscribes and redraws on load, so changes made while unloaded are shown; the
+            // prior removal in HandleItemsSource prevents a double handler.
+            HandleItemsSource(null, ItemsSource);
         }
 
         /// <summary>
