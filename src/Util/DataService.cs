@@ -26,7 +26,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
         private readonly TaskCompletionSource<bool> _tcs;
         private List<DateTime> _blackoutDates;
         private readonly Dictionary<string, SortedList<DateTime, string>> _overview;
-        private readonly Dictionary<string, string> _overviewPosition;
+        private readonly Dictionary<string, string> _overviewVisibility;
         private readonly Dictionary<string, FieldDefinition> _columnsDict;
         private readonly Dictionary<DateTime, DataTable> _detailTable;
         private readonly ICollection<UnBoundTemplate> _unBoundExpressionCollection;
@@ -41,7 +41,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
             _tcs = new TaskCompletionSource<bool>();
             _blackoutDates = new List<DateTime>();
             _overview = new Dictionary<string, SortedList<DateTime, string>>();
-            _overviewPosition = new Dictionary<string, string>();
+            _overviewVisibility = new Dictionary<string, string>();
             _columnsDict = new Dictionary<string, FieldDefinition>();
             _detailTable = new Dictionary<DateTime, DataTable>();
             _unBoundExpressionCollection = new List<UnBoundTemplate>();
@@ -132,13 +132,12 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
             if (!GetDataTable("风控组合树.xlsx", out var dt))
                 return;
 
-            var firstRow = _portfolioRoot;
-            firstRow.IsTopNode = true;
-            string partentNode = string.Empty;
+            _portfolioRoot.IsTopNode = true;
+            string parentHeader = string.Empty;
             string header = string.Empty;
             foreach (DataRow row in dt.Rows)
             {
-                var item = 0;
+                var cellIndex = 0;
                 foreach (DataColumn column in dt.Columns)
                 {
                     var rowData = row.Field<string>(column);
@@ -147,31 +146,31 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
                         // Blank cells still advance the position, so a leaf row may leave its
                         // first cells empty and rely on the parent names remembered from earlier
                         // rows.
-                        item++;
+                        cellIndex++;
                         continue;
                     }
 
-                    if (item == 0)
+                    if (cellIndex == 0)
                     {
-                        firstRow.Header = rowData;
-                        firstRow.Nodes = new ObservableCollection<PortfolioNode>();
+                        _portfolioRoot.Header = rowData;
+                        _portfolioRoot.Nodes = new ObservableCollection<PortfolioNode>();
                     }
-                    else if (item == 1)
+                    else if (cellIndex == 1)
                     {
-                        firstRow.Nodes.Add(CreateNode(rowData, true));
-                        partentNode = rowData;
+                        _portfolioRoot.Nodes.Add(CreateNode(rowData, true));
+                        parentHeader = rowData;
                     }
-                    else if (item == 2)
+                    else if (cellIndex == 2)
                     {
                         header = rowData;
-                        AddNode(firstRow.Nodes, partentNode, rowData, true);
+                        AddNode(_portfolioRoot.Nodes, parentHeader, rowData, true);
                     }
-                    else if (item == 4)
+                    else if (cellIndex == 4)
                     {
-                        AddTreeNode(firstRow.Nodes, partentNode, header, rowData);
+                        AddTreeNode(_portfolioRoot.Nodes, parentHeader, header, rowData);
                     }
 
-                    item++;
+                    cellIndex++;
                 }
             }
         }
@@ -202,10 +201,10 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
             nodeObj?.Nodes.Add(CreateNode(rowData, isTopNode));
         }
 
-        private void AddTreeNode(ICollection<PortfolioNode> nodes, string headerTwo, string headrThree, string rowData)
+        private void AddTreeNode(ICollection<PortfolioNode> nodes, string headerTwo, string headerThree, string rowData)
         {
             var nodeObj = nodes.FirstOrDefault(t => t.Header == headerTwo);
-            if (nodeObj != null) AddNode(nodeObj.Nodes, headrThree, rowData, false);
+            if (nodeObj != null) AddNode(nodeObj.Nodes, headerThree, rowData, false);
         }
 
         /// <summary>
@@ -303,45 +302,41 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
             //处理excel表格数据
             foreach (DataRow config in dataTableRes.Rows)
             {
-                var column = 0;
+                var cellIndex = 0;
                 string columnName = config[0].ToString();
 
-                FieldDefinition findResult;
-                string colNameExc;
-                FieldDefinition fieldDefinition;
-                
                 foreach (DataColumn col in dataTableRes.Columns)
                 {
-                    colNameExc = col.ColumnName;
+                    var colName = col.ColumnName;
                     // Creates the entry on the first column pass, so later columns of the same row
                     // can update it.
-                    if (!checkCollection.TryGetValue(columnName, out fieldDefinition))
+                    if (!checkCollection.TryGetValue(columnName, out _))
                     {
                         checkCollection[columnName] = new FieldDefinition();
                     }
                     // Skipped columns still advance the counter so that the positions in the
                     // switch keep matching the sheet.
-                    if (string.IsNullOrWhiteSpace(colNameExc) || colNameExc.Contains("Column"))
+                    if (string.IsNullOrWhiteSpace(colName) || colName.Contains("Column"))
                     {
-                        column++;
+                        cellIndex++;
                         continue;
                     }
-                    var rowData = config.Field<string>(colNameExc);
+                    var rowData = config.Field<string>(colName);
                     if (string.IsNullOrWhiteSpace(rowData))
                     {
-                        column++;
+                        cellIndex++;
                         continue;
                     }
 
-                    if (checkCollection.TryGetValue(columnName, out var temp))
+                    if (checkCollection.TryGetValue(columnName, out var definition))
                     {
-                        switch (column)
+                        switch (cellIndex)
                         {
                             case 1:
-                                temp.IsTotalSum = "√" == rowData;
+                                definition.IsTotalSum = "√" == rowData;
                                 break;
                             case 2:
-                                temp.IsGroupSum = "√" == rowData;
+                                definition.IsGroupSum = "√" == rowData;
                                 break;
                             case 3:
                                 break;
@@ -350,19 +345,19 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
                                 // in cell 5 still overrides the lightweight style set here.
                                 if (int.TryParse(rowData, out var position))
                                 {
-                                    temp.TextSetting = $"N{position}Setting";
-                                    temp.CellStyle = "LyLightweightCell";
+                                    definition.TextSetting = $"N{position}Setting";
+                                    definition.CellStyle = "LyLightweightCell";
                                 }
                                 break;
                             case 5:
-                                temp.CellStyle = rowData;
+                                definition.CellStyle = rowData;
                                 break;
                         }
                     }
-                    column++;
+                    cellIndex++;
                 }
                 //处理查重结果,填充了默认列表。这个默认列表的顺序和Excel中的顺序是一致的。
-                if (checkCollection.TryGetValue(columnName, out findResult))
+                if (checkCollection.TryGetValue(columnName, out var findResult))
                 {
                     // A clone is added for each row, so a field name that repeats shows up twice
                     // in the layout list. The lookup keeps only the first clone, while the shared
@@ -372,7 +367,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
                     newDefinition.Header=(columnName== "总损益杠杆前规模")? "总损益/杠杆前规模" : (columnName== "总损益杠杆后规模")? "总损益/杠杆后规模" : columnName;
                     newDefinition.FieldName= columnName;
                     layoutResult.Add(newDefinition);
-                    if (!_columnsDict.TryGetValue(columnName, out fieldDefinition))
+                    if (!_columnsDict.TryGetValue(columnName, out _))
                     {
                         _columnsDict.Add(columnName, newDefinition);
                     }
@@ -401,11 +396,10 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
             {
                 var keyName = row[0].ToString();
                 if(string.IsNullOrWhiteSpace(keyName)) continue;
-                var isVisiable = string.Empty;
                 // The first row for a key decides its visibility flag from the "Show" column;
                 // later rows with the same key do not change it.
-                if (!_overviewPosition.TryGetValue(keyName, out isVisiable))
-                    _overviewPosition.Add(keyName, row.Field<string>("Show"));
+                if (!_overviewVisibility.TryGetValue(keyName, out _))
+                    _overviewVisibility.Add(keyName, row.Field<string>("Show"));
                 foreach (var colName in colNameList)
                 {
                     var format = row.Field<string>("Formmat");
@@ -496,23 +490,22 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
             foreach (var temp in _overview)
             {
                 var key = temp.Key;
-                var isVisible = string.Empty;
-                if (_overviewPosition.TryGetValue(key, out isVisible))
+                if (_overviewVisibility.TryGetValue(key, out var isVisible))
                 {
-                    result.Add(BuildGirdText(key, position + 1, isVisible == "1"));
+                    result.Add(BuildGridText(key, position + 1, isVisible == "1"));
                 }
                 position++;
             }
             return result;
         }
 
-        private GridTextInfo BuildGirdText(string header, int index, bool visble)
+        private GridTextInfo BuildGridText(string header, int index, bool visible)
         {
             return new GridTextInfo()
             {
                 Header = header,
                 No = index,
-                IsVisible = visble
+                IsVisible = visible
             };
         }
 
@@ -524,11 +517,9 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
         {
             if (dictKey != null)
             {
-                SortedList<DateTime, string> comInner = null;
-                string result = string.Empty;
-                if (_overview.TryGetValue(dictKey, out comInner))
+                if (_overview.TryGetValue(dictKey, out var comInner))
                 {
-                    if (comInner.TryGetValue(time, out result))
+                    if (comInner.TryGetValue(time, out var result))
                     {
                         return result;
                     }
