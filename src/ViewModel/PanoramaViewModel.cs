@@ -25,19 +25,18 @@ using System.Windows.Input;
 
 namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
 {
-    //PanoramaViewModel
     public partial class PanoramaViewModel : FCViewModelBase
     {
         #region constructor
         public PanoramaViewModel(ILoggerContext loggerContext,
-                                 IDataCenterContext dataCenterContex,
+                                 IDataCenterContext dataCenterContext,
                                  IConfigurationProvider configurationProvider,
                                  GridControl gridControl,
                                  ZalrirenDatePicker datePicker,
                                  Plugin plugin) : base(loggerContext)
         {
             _plugin = plugin;
-            _dataCenterContex = dataCenterContex;
+            _dataCenterContext = dataCenterContext;
             _configurationProvider = configurationProvider;
             _datePicker = datePicker;
             _searchProvider = new SearchFieldProvider();
@@ -262,15 +261,15 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
             set => SetProperty(ref _selectedCatalogueInfo, value);
         }
 
-        private BoxInfo _selectedDeyailInfo;
+        private BoxInfo _selectedDetailInfo;
 
         /// <summary>
         /// 明细页被选中的项目
         /// </summary>
         public BoxInfo SelectedDetailInfo
         {
-            get => _selectedDeyailInfo;
-            set => SetProperty(ref _selectedDeyailInfo, value);
+            get => _selectedDetailInfo;
+            set => SetProperty(ref _selectedDetailInfo, value);
         }
 
         public ObservableCollection<CalendarDateRange> BlackoutDates => _blackoutDates;
@@ -580,18 +579,18 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
                 foreach (DataRow item in raw.Rows)
                 {
                     var row = detailTable.NewRow();
-                    foreach (FieldDefinition filed in collection)
+                    foreach (FieldDefinition field in collection)
                     {
 
                         // Known fields take their metadata from the service. A field the service
                         // does not know, such as a user-defined one, falls back to the template's
                         // own definition.
-                        var pDef = _service.GetOneField(filed.FieldName);
+                        var pDef = _service.GetOneField(field.FieldName);
                         if (pDef == null)
                         {
-                            pDef = filed;
+                            pDef = field;
                         }
-                        if (!_columnDefs.TryGetValue(pDef.Header, out FieldDefinition temp))
+                        if (!_columnDefs.TryGetValue(pDef.Header, out _))
                         {
                             _columnDefs.Add(pDef.Header, pDef.Clone());
                         }
@@ -637,12 +636,12 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
             _gridControl.BeginInit();
             var detailTable = PortfolioDetailTable;
             detailTable.Columns.Clear();
-            foreach (FieldDefinition filed in collection)
+            foreach (FieldDefinition field in collection)
             {
-                var pDef = _service.GetOneField(filed.FieldName);    //Grid自定义列获取元数据的自定义表达式
+                var pDef = _service.GetOneField(field.FieldName);    //Grid自定义列获取元数据的自定义表达式
                 if (pDef == null)
                 {
-                    pDef = filed;  //自定义的时候直接使用
+                    pDef = field;  //自定义的时候直接使用
                 }
                 _gridControl.Columns.Add(CreateColumn(pDef));
                 if (!pDef.IsUnbound())
@@ -733,7 +732,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
             }
         }
 
-        private GridTextInfo BuildGirdText(GridColumn column, int index)
+        private GridTextInfo BuildGridText(GridColumn column, int index)
         {
             return new GridTextInfo()
             {
@@ -743,13 +742,13 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
                 IsVisible = column.Visible
             };
         }
-        private GridTextInfo BuildGirdText(string header, int index, bool visble)
+        private GridTextInfo BuildGridText(string header, int index, bool visible)
         {
             return new GridTextInfo()
             {
                 Header = header,
                 No = index,
-                IsVisible = visble
+                IsVisible = visible
             };
         }
 
@@ -806,14 +805,14 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
             };
             topItem.Nodes.Add(_service.RootNode);
             TreeSource.Add(topItem);
-            FindFootNode(topItem.Nodes);
+            FindLeafNode(topItem.Nodes);
 
         }
         /// <summary>
         /// 获取所有树节点添加的搜索列表中
         /// </summary>
         /// <param name="nodes"></param>
-        private void FindFootNode(ICollection<PortfolioNode> nodes)
+        private void FindLeafNode(ICollection<PortfolioNode> nodes)
         {
             if (nodes != null)
             {
@@ -831,7 +830,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
                     }
                     else
                     {
-                        FindFootNode(node.Nodes);
+                        FindLeafNode(node.Nodes);
                     }
                 }
             }
@@ -1053,7 +1052,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
         #region 启动和弹窗
         private readonly Plugin _plugin;
 
-        private IDataCenterContext _dataCenterContex;
+        private IDataCenterContext _dataCenterContext;
         private IConfigurationProvider _configurationProvider;
 
         /// <summary>
@@ -1102,7 +1101,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
         private void HandleOpenMenu(string menuCode)
         {
             // A missing data center, global data or menu code quietly does nothing.
-            var menu = _dataCenterContex?.GlobalData?.GetMenu(menuCode);
+            var menu = _dataCenterContext?.GlobalData?.GetMenu(menuCode);
             if (menu == null)
             {
                 return;
