@@ -40,15 +40,15 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Tests
         public void CustomColumnStore_RefusesDuplicateNamesAndReturnsTheLiveList()
         {
             IPortfolioPanoramaDataService store = new PortfolioPanoramaDataService();
-            Assert.False(store.CheckCustonColumnName("自定义字段1"));
+            Assert.False(store.CheckCustomColumnName("自定义字段1"));
 
-            var columns = store.SelectCustonColumns();
-            Assert.True(store.AddCustonColumns(new UnBoundTemplate { UnBoundName = "自定义字段1", UnBoundExpression = "[名义本金]*2" }));
-            Assert.False(store.AddCustonColumns(new UnBoundTemplate { UnBoundName = "自定义字段1" }));
+            var columns = store.SelectCustomColumns();
+            Assert.True(store.AddCustomColumns(new UnBoundTemplate { UnBoundName = "自定义字段1", UnBoundExpression = "[名义本金]*2" }));
+            Assert.False(store.AddCustomColumns(new UnBoundTemplate { UnBoundName = "自定义字段1" }));
 
-            Assert.Same(columns, store.SelectCustonColumns());
+            Assert.Same(columns, store.SelectCustomColumns());
             Assert.Equal("[名义本金]*2", columns.Single().UnBoundExpression);
-            Assert.True(store.CheckCustonColumnName("自定义字段1"));
+            Assert.True(store.CheckCustomColumnName("自定义字段1"));
         }
 
         [Fact]

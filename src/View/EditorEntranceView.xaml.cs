@@ -66,7 +66,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
             Loaded -= EditorEntranceView_Loaded;
             // Items are clones, so renaming in the list does not change the stored templates until
             // they are added again.
-            _dataService.SelectCustonColumns()?.ForEach((c) => Items.Add(c.Clone()));
+            _dataService.SelectCustomColumns()?.ForEach((c) => Items.Add(c.Clone()));
             listBox.SelectedIndex = 0;
         }
 
@@ -88,7 +88,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
                 // Default name uses the count plus one, e.g. with 2 items the new name is
                 // "自定义字段3"; it is checked only against stored columns, not against unsaved items.
                 var name = string.Format("自定义字段{0}", Items.Count + 1);
-                if (_dataService.CheckCustonColumnName(name))
+                if (_dataService.CheckCustomColumnName(name))
                 {
                     ZalrirenMessageBox.Show(global::ZALRIREN.Plugins.PortfolioPanorama.Resources.Strings.zh_Hans.Resources.AlreadyHasTemplate, global::ZALRIREN.Plugins.PortfolioPanorama.Resources.Strings.zh_Hans.Resources.Hint);
                 }
@@ -126,7 +126,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
             template.UnBoundExpression = column.UnboundExpression;
             // The template is stored only if no stored column has the same name; otherwise the
             // display is not refreshed.
-            if (_dataService.AddCustonColumns(template))
+            if (_dataService.AddCustomColumns(template))
             {
                 ExpressionText(column.UnboundExpression);
             }
@@ -139,7 +139,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
 
         private void OkClick(object sender, System.Windows.RoutedEventArgs e)
         {
-            _dataService.SaveCustonColumns();
+            _dataService.SaveCustomColumns();
             DialogResult = true;
         }
 

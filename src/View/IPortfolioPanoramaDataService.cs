@@ -12,12 +12,12 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
     /// </summary>
     internal interface IPortfolioPanoramaDataService
     {
-        bool CheckCustonColumnName(string name);
+        bool CheckCustomColumnName(string name);
 
-        bool SaveCustonColumns();
+        bool SaveCustomColumns();
 
-        bool AddCustonColumns(UnBoundTemplate template);
+        bool AddCustomColumns(UnBoundTemplate template);
 
-        List<UnBoundTemplate> SelectCustonColumns();
+        List<UnBoundTemplate> SelectCustomColumns();
     }
 }

@@ -12,9 +12,9 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
         internal static IPortfolioPanoramaDataService Instance { get; } = new PortfolioPanoramaDataService();
 
         /// <summary>
-        /// Null until SelectCustonColumns is first called.
+        /// Null until SelectCustomColumns is first called.
         /// </summary>
-        private List<UnBoundTemplate> _gridControlCustonColumns;
+        private List<UnBoundTemplate> _gridControlCustomColumns;
 
         #region IPortfolioPanoramaDataService
 
@@ -23,39 +23,39 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
         /// </summary>
         /// <param name="name">标记好的名称</param>
         /// <returns>当前范围内是否存在名称</returns>
-        public bool CheckCustonColumnName(string name)
+        public bool CheckCustomColumnName(string name)
         {
-            if (_gridControlCustonColumns != null && _gridControlCustonColumns.Count > 0)
+            if (_gridControlCustomColumns != null && _gridControlCustomColumns.Count > 0)
             {
-                return _gridControlCustonColumns.Any(c => c.UnBoundName == name);
+                return _gridControlCustomColumns.Any(c => c.UnBoundName == name);
             }
             return false;
         }
 
-        public bool SaveCustonColumns() {
+        public bool SaveCustomColumns() {
             return true;
         }
 
         /// <summary>
-        /// Assumes SelectCustonColumns has already created the list; names must be unique.
+        /// Assumes SelectCustomColumns has already created the list; names must be unique.
         /// </summary>
-        public bool AddCustonColumns(UnBoundTemplate template)
+        public bool AddCustomColumns(UnBoundTemplate template)
         {
-            if(_gridControlCustonColumns.Any(r => r.UnBoundName == template.UnBoundName)) return false;
-            _gridControlCustonColumns.Add(template);
+            if(_gridControlCustomColumns.Any(r => r.UnBoundName == template.UnBoundName)) return false;
+            _gridControlCustomColumns.Add(template);
             return true;
         }
 
         /// <summary>
         /// Creates the list lazily and returns the live list, not a copy.
         /// </summary>
-        public List<UnBoundTemplate> SelectCustonColumns()
+        public List<UnBoundTemplate> SelectCustomColumns()
         {
-            if (_gridControlCustonColumns == null)
+            if (_gridControlCustomColumns == null)
             {
-                _gridControlCustonColumns = new List<UnBoundTemplate>();
+                _gridControlCustomColumns = new List<UnBoundTemplate>();
             }
-            return _gridControlCustonColumns;
+            return _gridControlCustomColumns;
         }
         #endregion
     }

@@ -770,7 +770,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
             var result = dialog.ShowDialog();
             if (result == true)
             {
-                var uTemplates = PortfolioPanoramaDataService.Instance.SelectCustonColumns();
+                var uTemplates = PortfolioPanoramaDataService.Instance.SelectCustomColumns();
                 // A null or empty list of saved custom columns adds nothing.
                 if (uTemplates == null || uTemplates.Count <= 0) { return; }
                 // Saved custom columns are added as unbound string columns. A field name already
