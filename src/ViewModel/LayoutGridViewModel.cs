@@ -59,8 +59,8 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
                     GridTextCollection.Add((GridTextInfo)x.Clone());
                     //从GridTextCollection获取类型后，拼出FieldDefinition,填充到SearchProvider 的 SearchItems
                     FieldDefinition fd = new FieldDefinition();
-                    fd.Header = ((GridTextInfo)x).Header;
-                    fd.FieldName = ((GridTextInfo)x).FieldName;
+                    fd.Header = x.Header;
+                    fd.FieldName = x.FieldName;
                     SearchProvider.AddItem(fd);
                 }
             }
@@ -139,14 +139,14 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
         /// </summary>
         private void UpRow()
         {
-            IM.Move(_upMoveFunc, (moveindex, count) => --moveindex, SelectedField, GridTextCollection, GridTextViewCollection.View);
+            MoveStrategy.Move(_upMoveFunc, (moveindex, count) => --moveindex, SelectedField, GridTextCollection, GridTextViewCollection.View);
         }
         /// <summary>
         /// 下移一行
         /// </summary>
         private void DownRow()
         {
-            IM.Move(_downMoveFunc, (moveindex, count) => ++moveindex, SelectedField, GridTextCollection, GridTextViewCollection.View);
+            MoveStrategy.Move(_downMoveFunc, (moveindex, count) => ++moveindex, SelectedField, GridTextCollection, GridTextViewCollection.View);
         }
         /// <summary>
         /// 置顶
@@ -155,14 +155,14 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
         {
             // Top always targets index 0, and bottom targets count - 1. Both reuse the up and down
             // range checks.
-            IM.Move(_upMoveFunc, (_, _1) => 0, SelectedField, GridTextCollection, GridTextViewCollection.View);
+            MoveStrategy.Move(_upMoveFunc, (_, _1) => 0, SelectedField, GridTextCollection, GridTextViewCollection.View);
         }
         /// <summary>
         /// 置底
         /// </summary>
         private void BottomRow()
         {
-            IM.Move(_downMoveFunc, (_, count) => count - 1, SelectedField, GridTextCollection, GridTextViewCollection.View);
+            MoveStrategy.Move(_downMoveFunc, (_, count) => count - 1, SelectedField, GridTextCollection, GridTextViewCollection.View);
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
         /// </summary>
         public ICommand BottomCommand => _bottomCommand;
 
-        private IMove IM
+        private IMove MoveStrategy
         {
             get
             {
