@@ -30,17 +30,17 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
         private void HandleItemsSource(object old, object value)
         {
             blockPanel.Children.Clear();
-            if (old is ObservableCollection<IDisplayBlock> heritage)
+            if (old is ObservableCollection<IDisplayBlock> oldCollection)
             {
-                heritage.CollectionChanged -= ItemsSource_CollectionChanged;
+                oldCollection.CollectionChanged -= ItemsSource_CollectionChanged;
             }
-            if (value is ObservableCollection<IDisplayBlock> heritage1)
+            if (value is ObservableCollection<IDisplayBlock> newCollection)
             {
                 // Removing before adding keeps a single subscription if the same collection is
                 // attached twice.
-                heritage1.CollectionChanged -= ItemsSource_CollectionChanged;
-                heritage1.CollectionChanged += ItemsSource_CollectionChanged;
-                foreach (var item in heritage1)
+                newCollection.CollectionChanged -= ItemsSource_CollectionChanged;
+                newCollection.CollectionChanged += ItemsSource_CollectionChanged;
+                foreach (var item in newCollection)
                 {
                     blockPanel.Children.Add(CreateBlock(item));
                 }
