@@ -31,7 +31,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
         /// One series is created for each brush, so the length of this array sets how many bond
         /// lines appear.
         /// </summary>
-        readonly Brush[] _brushs = new Brush[] { new SolidColorBrush(Color.FromRgb(0x29, 0x6B, 0xFF)),
+        readonly Brush[] _brushes = new Brush[] { new SolidColorBrush(Color.FromRgb(0x29, 0x6B, 0xFF)),
             new SolidColorBrush(Color.FromRgb(0xDB, 0x38, 0x3D)), new SolidColorBrush(Color.FromRgb(0x2C, 0xAA, 0x69)),
             new SolidColorBrush(Color.FromRgb(0xF0, 0xB4, 0x3B)), new SolidColorBrush(Color.FromRgb(0x59, 0x31, 0xFC))};
         ICollection<TrendencyLineSeries> _trendencyLineSeries;
@@ -44,7 +44,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
 
 
         Dictionary<string, string> _checkField;
-        double _YPointer;
+        double _yPointer;
         List<string> _xLabels;
         object _mapper;
         readonly LiveCharts.Wpf.CartesianChart _chart;
@@ -77,10 +77,8 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
             // spaced, and XLabels must stay in the same order and count as each series' values.
             Mapper = Mappers.Xy<TrendencyLine>().X((v, i) => i).Y(v => v.Value);
 
-            // The seed is fixed, so the generated values are the same on every run.
-            var rdm = _rdm;
-            int rddFlag = 0;
-            foreach (var brush in _brushs)
+            int bondNumber = 0;
+            foreach (var brush in _brushes)
             {
                 // Every series gets the same ten dates. The X labels are taken from the first
                 // series only, on the assumption that all series share those dates.
@@ -91,76 +89,76 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
                         new TrendencyLine()
                         {
                             Day = new DateTime(2022, 6, 1),
-                            Value = rdm.Next(200),
+                            Value = _random.Next(200),
                             RiseFall = 3.18f,
                             MarketValue=1000,
                         },
                         new TrendencyLine()
                         {
                             Day = new DateTime(2022, 6, 3),
-                            Value = rdm.Next(100),
+                            Value = _random.Next(100),
                             RiseFall = 3.18f,
                             MarketValue=1000,
                         },
                         new TrendencyLine()
                         {
                             Day = new DateTime(2022, 6, 5),
-                            Value = rdm.Next(300),
+                            Value = _random.Next(300),
                             RiseFall = 3.18f,
                             MarketValue=1000,
                         },
                         new TrendencyLine()
                         {
                             Day = new DateTime(2022, 6, 10),
-                            Value = rdm.Next(600),
+                            Value = _random.Next(600),
                             RiseFall = 3.18f,
                             MarketValue=1000,
                         },
                         new TrendencyLine()
                         {
                             Day = new DateTime(2022, 6, 12),
-                            Value = rdm.Next(400),
+                            Value = _random.Next(400),
                             RiseFall = 3.18f,
                             MarketValue=1000,
                         },
                         new TrendencyLine()
                         {
                             Day = new DateTime(2022, 6, 18),
-                            Value = rdm.Next(900),
+                            Value = _random.Next(900),
                             RiseFall = 3.18f,
                             MarketValue=1000,
                         },
                         new TrendencyLine()
                         {
                             Day = new DateTime(2022, 6, 20),
-                            Value = rdm.Next(300),
+                            Value = _random.Next(300),
                             RiseFall = 3.18f,
                             MarketValue=1000,
                         },
                         new TrendencyLine()
                         {
                             Day = new DateTime(2022, 6, 22),
-                            Value = rdm.Next(600),
+                            Value = _random.Next(600),
                             RiseFall = 3.18f,
                             MarketValue=1000,
                         },
                         new TrendencyLine()
                         {
                             Day = new DateTime(2022, 6, 24),
-                            Value = rdm.Next(400),
+                            Value = _random.Next(400),
                             RiseFall = 3.18f,
                             MarketValue=1000,
                         },
                         new TrendencyLine()
                         {
                             Day = new DateTime(2022, 6, 28),
-                            Value = rdm.Next(900),
+                            Value = _random.Next(900),
                             RiseFall = 3.18f,
                             MarketValue=1000,
                         },
                         },
                     Brush = brush,
-                    Name = $"债券{++rddFlag}",
+                    Name = $"债券{++bondNumber}",
                 });
             }
 
@@ -204,8 +202,8 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
         ChartPoint _selectedChartPoint;
         public LiveCharts.ChartPoint SelectedChartPoint { get { return _selectedChartPoint; } set { SetProperty(ref _selectedChartPoint, value); } }
 
-        Visibility _tipVisble;
-        public Visibility TipVisble { get { return _tipVisble; } set { SetProperty(ref _tipVisble, value); } }
+        Visibility _tipVisible;
+        public Visibility TipVisible { get { return _tipVisible; } set { SetProperty(ref _tipVisible, value); } }
         private string _selectedTitle;
         public string SelectedTitle
         {
@@ -234,8 +232,8 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
 
         public double YPointer
         {
-            get => _YPointer;
-            set => SetProperty(ref _YPointer, value);
+            get => _yPointer;
+            set => SetProperty(ref _yPointer, value);
         }
 
         protected override void OnLoaded()
@@ -249,17 +247,16 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
 
         void HandleMouseMove(MouseEventArgs args)
         {
-            var cartesian = _chart;
             // Position in pixels relative to the chart, which is then converted into axis units.
-            Point pointToChartArea = args.GetPosition(cartesian);
-            Point normalizedPoint = cartesian.ConvertToChartValues(pointToChartArea);
+            Point pointToChartArea = args.GetPosition(_chart);
+            Point normalizedPoint = _chart.ConvertToChartValues(pointToChartArea);
 
             YPointer = normalizedPoint.Y;
 
             //and then we use the model class to determine the closest point
             //to the pixel in current chart
             ChartPoint thePoint =
-                cartesian.Series[0].ClosestPointTo(normalizedPoint.X, AxisOrientation.X);
+                _chart.Series[0].ClosestPointTo(normalizedPoint.X, AxisOrientation.X);
 
 
             // NaN values are skipped so that no pointer or tooltip is shown for a missing value.
@@ -268,8 +265,8 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
             {
                 // Assumes the X axis has at least one section defined. That section acts as the
                 // vertical pointer line.
-                cartesian.AxisX[0].Sections[0].Value = thePoint.X;
-                cartesian.ShowDataToopTip(cartesian, thePoint, true);
+                _chart.AxisX[0].Sections[0].Value = thePoint.X;
+                _chart.ShowDataToopTip(_chart, thePoint, true);
             }
         }
         void HandleMouseLeave()
@@ -293,8 +290,8 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
             {
                 var child = VisualTreeHelper.GetChild(parent, i);
 
-                if (child is Popup chartToopTip)
-                    child = chartToopTip.Child;
+                if (child is Popup chartToolTip)
+                    child = chartToolTip.Child;
 
                 if (child is TChild)
                 {
@@ -308,7 +305,8 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
 
             return false;
         }
-        readonly Random _rdm = new Random(1000);
+        // The seed is fixed, so the generated values are the same on every run.
+        readonly Random _random = new Random(1000);
         /// <summary>
         /// Replaces values in place and then forces a redraw. The charting library would not
         /// otherwise see field changes on plain objects.
@@ -319,7 +317,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.ViewModel
             {
                 foreach (TrendencyLine subItem in item.Values)
                 {
-                    subItem.Value = _rdm.Next(800);
+                    subItem.Value = _random.Next(800);
                 }
             }
             _chart.Update(false, false);
