@@ -55,15 +55,15 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
             Items = new ObservableCollection<UnBoundTemplate>();
             _enterCommand = new RelayCommand<UnBoundTemplate>(HandleEnter, false);
             listBox.ItemsSource = Items;
-            Loaded += EditorEntranceView_Loaded;
+            Loaded += EditorEntranceWindow_Loaded;
             _highlightBrush = ResourceHelper.GetResource<Brush>(ZalrirenColors.Accent);
         }
 
         /// <summary>
         /// Handler detaches itself so the stored columns are copied in only once per window.
         /// </summary>
-        private void EditorEntranceView_Loaded(object obj, RoutedEventArgs args) {
-            Loaded -= EditorEntranceView_Loaded;
+        private void EditorEntranceWindow_Loaded(object obj, RoutedEventArgs args) {
+            Loaded -= EditorEntranceWindow_Loaded;
             // Items are clones, so renaming in the list does not change the stored templates until
             // they are added again.
             _dataService.SelectCustomColumns()?.ForEach((c) => Items.Add(c.Clone()));
@@ -166,7 +166,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
                 {
                     isColumnName = true;
                     expBuilder.Append(c);
-                    HighLightText(remain, inlines);
+                    AppendPlainText(remain, inlines);
                     continue;
                 }
                 if (c == ']')
@@ -184,7 +184,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
                         });
                         expBuilder.Clear();
                     }
-                    HighLightText(remain, inlines);
+                    AppendPlainText(remain, inlines);
                     continue;
                 }
                 if (isColumnName)
@@ -197,10 +197,10 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.View
                 }
             }
             // Flushes trailing plain text; an unclosed '[...' at the end is dropped.
-            HighLightText(remain, inlines);
+            AppendPlainText(remain, inlines);
         }
 
-        private void HighLightText(StringBuilder remain, InlineCollection inlines)
+        private void AppendPlainText(StringBuilder remain, InlineCollection inlines)
         {
             // Empty buffers add no Run.
             if (remain.Length > 0)
