@@ -59,7 +59,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
         /// Builds an empty table with the same column names as the source, but every column takes
         /// the default type rather than the source column's type.
         /// </summary>
-        private DataTable GeneratorTable(DataColumnCollection columnCollection)
+        private DataTable GenerateTable(DataColumnCollection columnCollection)
         {
             var tab = new DataTable();
             foreach (DataColumn column in columnCollection)
@@ -278,7 +278,7 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
                 }
                 else
                 {
-                    table = GeneratorTable(dt.Columns);
+                    table = GenerateTable(dt.Columns);
                     AddRow(table, row);
                     _detailTable.Add(date, table);
                 }
