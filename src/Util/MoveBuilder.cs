@@ -34,10 +34,10 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
         public void Move(Func<int, int, bool> moveAction, Func<int, int, int> positionAction, GridTextInfo selectedField, ObservableCollection<GridTextInfo> collection, ICollectionView view)
         {
             if (selectedField == null) return;
-            var indexObj = collection.IndexOf(selectedField);
-            if (moveAction(indexObj, collection.Count)) return;
-            var position = positionAction(indexObj, collection.Count);
-            collection.Move(indexObj, position);
+            var selectedIdx = collection.IndexOf(selectedField);
+            if (moveAction(selectedIdx, collection.Count)) return;
+            var position = positionAction(selectedIdx, collection.Count);
+            collection.Move(selectedIdx, position);
             view.MoveCurrentToPosition(position);
             // After each move, numbers are rewritten from 1 so they match the collection order.
             ModifyNo(collection);
@@ -74,31 +74,31 @@ namespace ZALRIREN.Plugins.PortfolioPanorama.Util
             var selectedIdx = collection.IndexOf(selectedField);
             var header = selectedField.Header;
 
-            int treeListSelectedInDetail = -1;
-            int num = 0;
+            int selectedIdxInView = -1;
+            int viewCount = 0;
             var fieldDict = new System.Collections.Generic.Dictionary<int, GridTextInfo>();
             foreach (GridTextInfo config in view)
             {
                 if (config.Header == header)
                 {
-                    treeListSelectedInDetail = num;
+                    selectedIdxInView = viewCount;
                 }
-                fieldDict[num++] = config;
+                fieldDict[viewCount++] = config;
             }
             // Both the collection index and the view index must pass moveAction; a selected item
             // that is not in the view has index -1 there.
             if (moveAction(selectedIdx, collection.Count))
                 return;
-            if (moveAction(treeListSelectedInDetail, num))
+            if (moveAction(selectedIdxInView, viewCount))
                 return;
             //建表。超过指定的位置，需要将元素顺次后移。而不是直接插入。
-            var newPositionTemp = positionAction(treeListSelectedInDetail, num);
+            var newPositionInView = positionAction(selectedIdxInView, viewCount);
             // positionAction must return an index shown in the view, or this lookup throws.
-            var oldPositionConfigTemp = fieldDict[newPositionTemp];
-            var positionInCollection = collection.IndexOf(oldPositionConfigTemp);
+            var targetField = fieldDict[newPositionInView];
+            var positionInCollection = collection.IndexOf(targetField);
             collection.Move(selectedIdx, positionInCollection);
             //采用LINQ的方式调整不行。可以插入集合，但是会替换掉目标对象。
-            view.MoveCurrentToPosition(newPositionTemp);
+            view.MoveCurrentToPosition(newPositionInView);
             //重新调整序号
             ModifyNo(collection);
             fieldDict.Clear();
